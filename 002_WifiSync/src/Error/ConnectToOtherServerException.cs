@@ -1,0 +1,8 @@
+using System;
+
+namespace WifiSync.Error {
+    public class ConnectToOtherServerException : ApplicationException {
+        public ConnectToOtherServerException() {
+        }
+    }
+}

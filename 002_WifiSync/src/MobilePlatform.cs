@@ -1,0 +1,14 @@
+using Ionic.Zlib;
+using libWifiSync.Log;
+using System.Runtime.Serialization.Json;
+using WifiSync.Data;
+using WifiSync.Log;
+
+namespace WifiSync
+{
+    public enum MobilePlatform
+    {
+        IOS,
+        Android,
+    }
+}
