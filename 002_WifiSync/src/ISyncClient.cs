@@ -1,5 +1,5 @@
 using Ionic.Zlib;
-using libWifiSync.Log;
+using ObroLor.Log;
 using System;
 using System.Windows.Forms;
 using WifiSync.Data;

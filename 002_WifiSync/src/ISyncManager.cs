@@ -1,7 +1,6 @@
-using IPAddressControlLib;
 using Ionic.Zlib;
-using libWifiSync.Log;
-using SyncProgress;
+using ObroLor.Log;
+using static WifiSync.SyncProgress;
 using System;
 using System.Windows.Forms;
 using WifiSync.Data;

@@ -1,13 +1,8 @@
 using System.Runtime.Serialization.Json;
 using System.Text;
 
-using libWifiSync;
-using libWifiSync.Holiday;
-using libWifiSync.DB;
-using libWifiSync.UpperLevel;
+using MelreVia;
 using WifiSync.Data;
-
-using wsEnumType;
 
 namespace WifiSync {
     public partial class JsonParser {

@@ -17,7 +17,7 @@ using System.Windows.Forms;
 using WifiSync.Data;
 using WifiSync.Error;
 using WifiSync.Properties;
-using SyncProgress;
+using static WifiSync.SyncProgress;
 using System.Threading;
 using System.Threading.Tasks;
 

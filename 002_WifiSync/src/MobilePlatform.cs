@@ -1,5 +1,5 @@
 using Ionic.Zlib;
-using libWifiSync.Log;
+using ObroLor.Log;
 using System.Runtime.Serialization.Json;
 using WifiSync.Data;
 using WifiSync.Log;

@@ -8,6 +8,7 @@ using Codeplex.Data;
 using System.Linq.Expressions;
 using System.Threading;
 using WifiSync.Error;
+using WifiSync.Log;
 
 
 namespace WifiSync {

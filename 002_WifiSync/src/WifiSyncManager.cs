@@ -5,6 +5,7 @@ using WifiSync.Error;
 using WifiSync.Data;
 using System.Diagnostics;
 using WifiSync.USB;
+using WifiSync.Log;
 
 namespace WifiSync
 {
@@ -784,7 +785,7 @@ namespace WifiSync
 
 			if (lastError is WifiSyncNetworkException)
 			{
-				if (phase == SyncPhase.Read)
+				if (phase != SyncPhase.Save)
 				{
 					sb.AppendLine("やさしく名刺ファイリング Mobileとの通信に失敗しました。以下の点をご確認下さい。");
 					sb.AppendLine("・本PCとやさしく名刺ファイリング Mobileが同一ネットワーク内にある。");

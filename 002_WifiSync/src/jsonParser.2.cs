@@ -1,8 +1,6 @@
 using System;
 using Codeplex.Data;
-using WifiSync.Field;
 using WifiSync.Data;
-using libWifiSync;
 
 namespace WifiSync
 {

@@ -143,6 +143,63 @@ namespace MelreVia
         public byte[] Name;
     }
 
+    // アドレス帳種類
+    public enum AddressType
+    {
+        // アドレスA
+        AddressA,
+        // アドレスB
+        AddressB
+    }
+
+    // CardSync 構造体
+    public struct CardSyncTable
+    {
+        // レコード番号
+        public Int32 RecNo;
+        // 各サーバ上でのコンタクトID
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+        public byte[] ContactsID;
+        // サーバ上のタイムスタンプ
+        public Int64 LastModified;
+        // 更新フラグ
+        [MarshalAs(UnmanagedType.U1)]
+        public Boolean ModifiedFlag;
+        // コンタクトIDに対応するEtag
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+        public byte[] Etag;
+        // 写真イメージ更新フラグ
+        [MarshalAs(UnmanagedType.U1)]
+        public Boolean IMAGE1_ModifiedFlag;
+        // 画像イメージ更新フラグ
+        [MarshalAs(UnmanagedType.U1)]
+        public Boolean IMAGE2_ModifiedFlag;
+        // 写真イメージに対応するAlbumID
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+        public byte[] IMAGE1_AlbumID;
+        // 画像イメージに対応するAlbumID
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+        public byte[] IMAGE2_AlbumID;
+        // 写真イメージに対応するイメージID
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+        public byte[] IMAGE1_ImageID;
+        // 画像イメージに対応するイメージID
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+        public byte[] IMAGE2_ImageID;
+        // 写真データを格納するURL
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 301)]
+        public byte[] IMAGE1_URL;
+        // 画像データを格納するURL
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 301)]
+        public byte[] IMAGE2_URL;
+        // 写真データをダウンロードするためのURL
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 301)]
+        public byte[] IMAGE1_DownloadURL;
+        // 画像データをダウンロードするためのURL
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 301)]
+        public byte[] IMAGE2_DownloadURL;
+    }
+
     // Table 構造体
     public struct Table
     {

@@ -14,6 +14,7 @@ using System.Web;
 using System.Windows.Forms;
 using System.Net.Sockets;
 using System.Diagnostics;
+using System.Configuration;
 
 namespace WifiSync.Gmail
 {
@@ -169,14 +170,19 @@ namespace WifiSync.Gmail
             scope = "https://www.google.com/m8/feeds https://picasaweb.google.com/data/ https://www.googleapis.com/auth/drive";
 
             String URL;
-            URL = "https://accounts.google.com/o/oauth2/auth?response_type=code&client_id=YOUR_CLIENT_ID.apps.googleusercontent.com&scope=";
+            URL = ConfigurationManager.AppSettings["GoogleAccountsUrl"] + "/o/oauth2/auth?response_type=code&client_id=YOUR_CLIENT_ID.apps.googleusercontent.com&scope=";
             // The scope list has spaces and colons, so it and the redirect URI are URL-encoded
             // into the query.
             URL += HttpUtility.UrlEncode(scope);
             URL += "&redirect_uri=" + HttpUtility.UrlEncode(redirectURI);
 
-            // Opening the URL hands it to the default browser.
-            Process.Start(URL);
+            // Opening the URL hands it to the default browser; Mono cannot open a URL itself, so
+            // on Unix xdg-open is started with it.
+            if (Environment.OSVersion.Platform == PlatformID.Unix) {
+                Process.Start("xdg-open", URL);
+            } else {
+                Process.Start(URL);
+            }
 
             WaitAuthAsync();
         }

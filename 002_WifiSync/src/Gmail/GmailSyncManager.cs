@@ -4,7 +4,7 @@ using System.IO;
 using WifiSync.Data;
 using WifiSync.Error;
 using WifiSync.Gmail.Analytics;
-using SyncProgress;
+using static WifiSync.SyncProgress;
 
 namespace WifiSync.Gmail
 {

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Net;
 
 namespace WifiSync.Gmail
@@ -8,7 +9,7 @@ namespace WifiSync.Gmail
         public bool IsInternetConnected()
         {
             Console.WriteLine("IsInternetConnected");
-            String url = "https://accounts.google.com/";
+            String url = ConfigurationManager.AppSettings["GoogleAccountsUrl"] + "/";
 
             HttpWebRequest webreq = null;
             HttpWebResponse webres = null;

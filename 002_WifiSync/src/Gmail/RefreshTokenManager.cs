@@ -8,6 +8,7 @@ using System;
 using System.Text;
 using System.Web;
 using System.Net;
+using System.Configuration;
 
 using Codeplex.Data;
 
@@ -28,7 +29,7 @@ namespace WifiSync.Gmail
         public string GetRefreshToken(string code, string redirectUri = REDIRECT_URI)
         {
 
-            string tokenEndpoint = "https://accounts.google.com/o/oauth2/token";
+            string tokenEndpoint = ConfigurationManager.AppSettings["GoogleAccountsUrl"] + "/o/oauth2/token";
 
             StringBuilder builder = new StringBuilder();
 

@@ -246,13 +246,55 @@ namespace WifiSync.Log
 
 namespace WifiSync.Log
 {
-    class LogWriter : ILogWriter
+    class LogWriter : ILogWriter, IDisposable
     {
         private String logPath;
+
+        private StreamWriter writer;
 
         public LogWriter(String dbPath)
         {
             logPath = WifiSync.Log.LogUtil.MakeLogPath(dbPath);
+        }
+
+        /// <summary>
+        /// データベースと同じフォルダにWifiSyncLogフォルダがある時だけ、その中のfileNameに書き込む
+        /// </summary>
+        public LogWriter(String dbPath, String fileName)
+        {
+            int pos = dbPath.LastIndexOf('\\');
+            String logDir = (dbPath.Substring(0, pos) + "\\WifiSyncLog").Replace('\\', Path.DirectorySeparatorChar);
+            Enabled = Directory.Exists(logDir);
+            if (Enabled)
+            {
+                writer = new StreamWriter(Path.Combine(logDir, fileName), true, Encoding.UTF8);
+                writer.AutoFlush = true;
+            }
+        }
+
+        public bool Enabled { get; private set; }
+
+        public void AddLog(String message)
+        {
+            lock (this)
+            {
+                if (writer != null)
+                {
+                    writer.WriteLine(DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss:ffff") + " " + message);
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            lock (this)
+            {
+                if (writer != null)
+                {
+                    writer.Dispose();
+                    writer = null;
+                }
+            }
         }
 
         public void AddLog(String klass, String func, String message)

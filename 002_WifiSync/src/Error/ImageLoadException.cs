@@ -1,0 +1,8 @@
+using System;
+
+namespace WifiSync.Error {
+    class ImageLoadException : ApplicationException {
+        public ImageLoadException() {
+        }
+    }
+}
