@@ -1,5 +1,5 @@
 /*
- * Stand-in for the mobile app (やさしく名刺ファイリング Mobile): its WiFi sync server (the HTTP
+ * Stand-in for the mobile app: its WiFi sync server (the HTTP
  * side that WifiSyncClient talks to) and its USB export file (what USBSyncClient reads).
  *
  * The phone's records live in FOLDER, re-read on every request and saved after every change,
@@ -205,8 +205,8 @@ namespace MobileStub
             sync["deleted"] = false;
             ClearFlags(sync);
             int pos = newline + 1 + lengths[0];
-            PutPicture(sync, id, 1, input.Skip(pos).Take(lengths[1]).ToArray());
-            PutPicture(sync, id, 2, input.Skip(pos + lengths[1]).Take(lengths[2]).ToArray());
+            PutPicture(id, 1, input.Skip(pos).Take(lengths[1]).ToArray());
+            PutPicture(id, 2, input.Skip(pos + lengths[1]).Take(lengths[2]).ToArray());
             JObject old = Find(db, id, false);
             if (old != null)
             {
@@ -218,8 +218,9 @@ namespace MobileStub
             }
         }
 
-        // side 1 = front, 2 = back; no bytes = keep the picture, "DELETE" = remove it
-        private void PutPicture(JObject sync, string id, int side, byte[] data)
+        // side 1 = front, 2 = back; no bytes = keep the picture, "DELETE" = remove it; the photo
+        // ids stay as the card sent them
+        private void PutPicture(string id, int side, byte[] data)
         {
             if (data.Length == 0)
             {
@@ -228,12 +229,10 @@ namespace MobileStub
             if (Encoding.ASCII.GetString(data) == "DELETE")
             {
                 File.Delete(PicturePath(id, side));
-                sync["image" + side + "PhotoID"] = "";
             }
             else
             {
                 File.WriteAllBytes(PicturePath(id, side), data);
-                sync["image" + side + "PhotoID"] = Guid.NewGuid().ToString();
             }
         }
 

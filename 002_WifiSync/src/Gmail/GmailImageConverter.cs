@@ -18,10 +18,10 @@ namespace WifiSync.Gmail
                 return null;
             }
 
-            Bitmap bitmap;
+            Image bitmap;
             try
             {
-                bitmap = new Bitmap(new MemoryStream(data));
+                bitmap = Image.FromStream(new MemoryStream(data));
             }
             catch (ArgumentException)
             {
