@@ -38,10 +38,10 @@ namespace WifiSync.Tests
             }
             string settings = TestData.NewFolder();
 
-            GmailSyncManager first = Sync(dbPath, settings);
+            SyncOperationCounts first = TestData.Sync(new GmailSyncManager(dbPath, "pw", settings));
 
-            Assert.Equal(2, first.Counts.GetCount(SyncNode.Parent, DisplaySyncOperation.Add));
-            Assert.Equal(2, first.Counts.GetCount(SyncNode.Child, DisplaySyncOperation.Add));
+            Assert.Equal(2, first.GetCount(SyncNode.Parent, DisplaySyncOperation.Add));
+            Assert.Equal(2, first.GetCount(SyncNode.Child, DisplaySyncOperation.Add));
             Assert.True(File.Exists(Path.Combine(settings, "GmailSync.json")));
             List<Card> pc = Pc(dbPath);
             Card pcSato = Find(pc, "Sato");
@@ -72,7 +72,7 @@ namespace WifiSync.Tests
             ymgc.UpdateContactsWithImages(gSato, null, false, null, false);
             ymgc.DeleteContactWithImages(Find(contacts, "Ito"));
 
-            Sync(dbPath, settings);
+            TestData.Sync(new GmailSyncManager(dbPath, "pw", settings));
 
             contacts = ymgc.ListContacts(1, 50);
             Assert.Equal(new[] { "Sato", "Suzuki" }, contacts.Select(c => c.Main.FName).OrderBy(n => n));
@@ -126,21 +126,6 @@ namespace WifiSync.Tests
             Assert.False(new InternetConnectedState().IsInternetConnected());
             var e = Assert.Throws<GmailException>(() => new RefreshTokenManager().GetRefreshToken("code", "http://127.0.0.1:1/"));
             Assert.Equal(GmailException.ERROR_INTERNET_CONNECTION, e.GetErrorCode());
-        }
-
-        // One sync as MainWindow runs it.
-        private static GmailSyncManager Sync(string dbPath, string settingsDir)
-        {
-            using (var manager = new GmailSyncManager(dbPath, "pw", settingsDir))
-            {
-                manager.FixParentSyncs();
-                manager.Start();
-                manager.DoDatabaseCheckPhase();
-                manager.DoLoadPhase((max, step) => { });
-                manager.DoWritePhase((max, step) => { });
-                manager.Finish(true, null);
-                return manager;
-            }
         }
 
         private static Card Contact(string family, string contactID, string fileId)

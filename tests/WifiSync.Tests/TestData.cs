@@ -30,6 +30,21 @@ namespace WifiSync.Tests
             return dir + "\\cards.db";
         }
 
+        // One sync as MainWindow runs it: start, database check, load, write, finish.
+        public static SyncOperationCounts Sync(ISyncManager manager)
+        {
+            using (manager)
+            {
+                manager.FixParentSyncs();
+                manager.Start();
+                manager.DoDatabaseCheckPhase();
+                manager.DoLoadPhase((max, step) => { });
+                manager.DoWritePhase((max, step) => { });
+                manager.Finish(true, null);
+                return manager.Counts;
+            }
+        }
+
         public static string NewFolder()
         {
             string dir = Path.Combine(Path.GetTempPath(), "wifisync-test-" + Guid.NewGuid().ToString("N"));

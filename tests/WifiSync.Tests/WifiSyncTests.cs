@@ -31,7 +31,7 @@ namespace WifiSync.Tests
             mobile.Start();
             try
             {
-                SyncOperationCounts counts = Sync(db, false, "127.0.0.1");
+                SyncOperationCounts counts = TestData.Sync(new WifiSyncManager(db, "pw", false, "127.0.0.1"));
                 Assert.Equal(new[] { 4, 0, 0, 3, 0, 0 }, Counted(counts));
                 Assert.Equal(7, PhoneCards(phone).Count);
                 Assert.Equal(red, File.ReadAllBytes(Path.Combine(phone, PcCard(db, "山田").Sync.ContactID + "_front.jpg")));
@@ -51,7 +51,7 @@ namespace WifiSync.Tests
                     sync["lastModified"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds().ToString();
                 });
                 EditPhone(phone, "田中", (main, sync) => sync["deleted"] = true);
-                counts = Sync(db, false, "127.0.0.1");
+                counts = TestData.Sync(new WifiSyncManager(db, "pw", false, "127.0.0.1"));
 
                 Assert.Equal(new[] { 0, 1, 1, 0, 1, 1 }, Counted(counts));
                 Assert.Equal("青空ソフト株式会社", PcCard(db, "鈴木").Main.CName);
@@ -79,7 +79,7 @@ namespace WifiSync.Tests
             string import = Path.Combine(desktop, USBSyncClient.IMPORT_FILENAME);
             try
             {
-                Sync(db, true, export);
+                TestData.Sync(new WifiSyncManager(db, "pw", true, export));
                 using (ZipFile zip = ZipFile.Read(import))
                 {
                     JObject header = JObject.Parse(new StreamReader(zip["header"].OpenReader()).ReadToEnd());
@@ -162,19 +162,6 @@ namespace WifiSync.Tests
             var client = new USBSyncClient(path);
             Assert.Equal(message, Assert.Throws<InvalidExportFileException>(() => client.Start()).Message);
             client.Dispose();
-        }
-
-        // as MainWindow runs it: start, database check, load, write, finish
-        private static SyncOperationCounts Sync(string db, bool usb, string param)
-        {
-            var manager = new WifiSyncManager(db, "pw", usb, param);
-            manager.FixParentSyncs();
-            manager.Start();
-            manager.DoDatabaseCheckPhase();
-            manager.DoLoadPhase((max, step) => { });
-            manager.DoWritePhase((max, step) => { });
-            manager.Finish(true, null);
-            return manager.Counts;
         }
 
         private static int[] Counted(SyncOperationCounts counts)
