@@ -17,19 +17,37 @@ namespace WifiSync
         [STAThread]
         static void Main(string[] args)
         {
+            if (args.Length == 0 || (args[0] != "wifi" && args[0] != "usb" && args[0] != "gmail"))
+            {
+                Console.Error.WriteLine("使い方:");
+                Console.Error.WriteLine("  WifiSync.exe wifi DB PASSWORD PHONE_ADDRESS");
+                Console.Error.WriteLine("  WifiSync.exe usb DB PASSWORD");
+                Console.Error.WriteLine("  WifiSync.exe gmail DB PASSWORD SETTINGS_DIR [change]");
+                Environment.ExitCode = 1;
+                return;
+            }
+
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
             if (args[0] == "wifi")
             {
-                Application.Run(new MainWindow(new WifiSyncManager(args[1], args[2], false, args[3])));
+                WifiSyncManager manager = OpenManager(args[1], args[2], false, args[3]);
+                if (manager != null)
+                {
+                    Application.Run(new MainWindow(manager));
+                }
             }
             else if (args[0] == "usb")
             {
                 StringBuilder file = new StringBuilder(260);
                 if (OFDWinAPI.YMWS_OpenFileDialog(IntPtr.Zero, file, file.Capacity))
                 {
-                    Application.Run(new MainWindow(new WifiSyncManager(args[1], args[2], true, file.ToString())));
+                    WifiSyncManager manager = OpenManager(args[1], args[2], true, file.ToString());
+                    if (manager != null)
+                    {
+                        Application.Run(new MainWindow(manager));
+                    }
                 }
             }
             else if (args[0] == "gmail")
@@ -42,6 +60,22 @@ namespace WifiSync
                 ymi.X = Screen.PrimaryScreen.Bounds.Width / 2;
                 ymi.Y = Screen.PrimaryScreen.Bounds.Height / 2;
                 Application.Run(new BrowserAuthView(ymi));
+            }
+        }
+
+        /// <summary>
+        /// データベースを開けないときは、その理由を表示して null を返す
+        /// </summary>
+        static WifiSyncManager OpenManager(string databasePath, string password, bool usb, string param)
+        {
+            try
+            {
+                return new WifiSyncManager(databasePath, password, usb, param);
+            }
+            catch (Exception e)
+            {
+                new MessageDialog(null, "エラー", e.Message, MessageBoxButtons.OK).ShowDialog();
+                return null;
             }
         }
     }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows.Forms;
 using WifiSync.Data;
 
@@ -64,11 +65,14 @@ namespace WifiSync
 
         private void Fill(ListView list, SyncList syncs)
         {
-            list.Items.Clear();
+            // 一件ずつ追加すると追加のたびに一覧全体を配置し直すため、まとめて追加する
+            List<ListViewItem> items = new List<ListViewItem>();
             foreach (Sync sync in syncs)
             {
-                list.Items.Add(new ListViewItem(new string[] { sync.DisplayName, sync.DisplayCompany }));
+                items.Add(new ListViewItem(new string[] { sync.DisplayName, sync.DisplayCompany }));
             }
+            list.Items.Clear();
+            list.Items.AddRange(items.ToArray());
         }
     }
 }

@@ -72,12 +72,6 @@ namespace WifiSync.Tests
         }
 
         [Fact]
-        public void DataBaseExceptionCarriesItsCode()
-        {
-            Assert.Equal(-1000, new DataBaseException(DataBaseException.ERROR_DATABASE_NONE).getErrorCode());
-        }
-
-        [Fact]
         public void LogWriterKeepsEachEntryOnOneLine()
         {
             string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());

@@ -77,6 +77,8 @@ namespace WifiSync.Tests
             string desktop = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
             Directory.CreateDirectory(desktop);
             string import = Path.Combine(desktop, USBSyncClient.IMPORT_FILENAME);
+            // the user's own import file, kept as it was
+            byte[] users = File.Exists(import) ? File.ReadAllBytes(import) : null;
             try
             {
                 TestData.Sync(new WifiSyncManager(db, "pw", true, export));
@@ -92,6 +94,10 @@ namespace WifiSync.Tests
             finally
             {
                 File.Delete(import);
+                if (users != null)
+                {
+                    File.WriteAllBytes(import, users);
+                }
             }
         }
 
