@@ -35,14 +35,8 @@ namespace WifiSync
             try
             {
                 data = File.ReadAllBytes(Path.Combine(dir, image.Data));
-                // 画像として読めないファイルも読み込み失敗とする
-                Image.FromStream(new MemoryStream(data)).Dispose();
             }
             catch (IOException)
-            {
-                throw new ImageLoadException();
-            }
-            catch (ArgumentException)
             {
                 throw new ImageLoadException();
             }

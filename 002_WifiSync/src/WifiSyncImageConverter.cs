@@ -31,7 +31,7 @@ namespace WifiSync {
 			Bitmap bitmap;
 
 			try {
-				bitmap = new Bitmap(input);
+				bitmap = (Bitmap)Image.FromStream(input);
 			} catch (ArgumentException) {
 				throw new ImageLoadException();
 			}
