@@ -31,7 +31,7 @@ namespace WifiSync {
 
             StringBuilder sb = new StringBuilder();
             foreach (char c in str) {
-                if (c >= 0x1F) {
+                if (c > 0x1F) {
                     sb.Append(c);
                 }
             }

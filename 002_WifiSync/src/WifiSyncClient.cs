@@ -284,6 +284,7 @@ namespace WifiSync {
                     {
                         AddLog(retryCount, method, url, "Other Server", "");
 
+                        webRes.Close();
                         throw new ConnectToOtherServerException();
                     }
 

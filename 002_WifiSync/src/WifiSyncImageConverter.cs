@@ -99,7 +99,7 @@ namespace WifiSync {
 		/// none matches.
 		/// </summary>
 		private ImageCodecInfo GetEncoder(ImageFormat format) {
-			ImageCodecInfo[] codecs = ImageCodecInfo.GetImageDecoders();
+			ImageCodecInfo[] codecs = ImageCodecInfo.GetImageEncoders();
 
 			foreach (ImageCodecInfo codec in codecs) {
 				if (codec.FormatID == format.Guid) {

@@ -102,6 +102,8 @@ namespace WifiSync.Tests
                 using (var receiver = new AuthCodeReceiver())
                 {
                     receiver.Start();
+                    // A browser may open a connection to the receiver and close it without a request.
+                    new System.Net.Sockets.TcpClient("127.0.0.1", new Uri(receiver.RedirectURI).Port).Close();
                     // The browser's part: follow the sign-in's redirect to the receiver.
                     Task<string> browser = Task.Run(() => new WebClient().DownloadString(
                         "http://127.0.0.1:18085/o/oauth2/auth?response_type=code&redirect_uri=" + Uri.EscapeDataString(receiver.RedirectURI)));

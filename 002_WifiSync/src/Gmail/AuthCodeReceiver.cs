@@ -22,8 +22,8 @@ namespace WifiSync.Gmail {
         }
 
         public string GetAuthCode() {
-            var client = this.listener.AcceptTcpClient();
-            var stream = client.GetStream();
+            using var client = this.listener.AcceptTcpClient();
+            using var stream = client.GetStream();
             var memStream = new System.IO.MemoryStream();
             var buffer = new byte[1024 * 16];
             
@@ -34,6 +34,11 @@ namespace WifiSync.Gmail {
             } while (stream.DataAvailable);
             
             string request = System.Text.Encoding.UTF8.GetString(memStream.ToArray());
+            if (request.Length == 0) {
+                // 要求を送らずに閉じられた接続(ブラウザの先行接続)は読み飛ばし、次の接続を待つ
+                client.Close();
+                return GetAuthCode();
+            }
 
             string code = ParseCode(request);
 

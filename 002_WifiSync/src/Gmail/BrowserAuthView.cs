@@ -39,7 +39,7 @@ namespace WifiSync.Gmail
 
         /// <summary>
         /// Opened on the worker thread in InitAsync, then written and disposed by the token
-        /// exchange step.
+        /// exchange step; FormClosed disposes it on every other path.
         /// </summary>
         CardDatabase db;
         /// <summary>
@@ -303,8 +303,12 @@ namespace WifiSync.Gmail
 
         private void BrowserAuthView_FormClosed(object sender, FormClosedEventArgs e)
         {
-            // Runs on every exit path, so the receiver's socket is always released.
+            // Runs on every exit path, so the receiver's socket and the database are always
+            // released.
             receiver.Dispose();
+            if (db != null) {
+                db.Dispose();
+            }
         }
 
         private void OpenMainWindow()

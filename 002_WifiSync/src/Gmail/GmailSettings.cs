@@ -14,8 +14,10 @@ namespace WifiSync.Gmail
 				dynamic obj = DynamicJson.Parse(text);
 				if (obj.clientId != null) {
 					ClientId = obj.clientId;
+				} else {
+					throw new InvalidDataException("clientId");
 				}
-			} catch (IOException) {
+			} catch (Exception) {
 				dynamic obj = DynamicJson.Parse("{\"version\" : 1}");
 				ClientId = Guid.NewGuid().ToString();
 				obj.clientId = ClientId;

@@ -572,7 +572,12 @@ namespace WifiSync.Gmail
 						} else {
 							throw new GmailException(GmailException.ERROR_TEMPORARY_ERROR, 0);
 						}
-					} catch(WebException) {
+					} catch(WebException e) {
+						// 404などの応答はGetResponseが例外で返す
+						HttpWebResponse errorRes = e.Response as HttpWebResponse;
+						if (errorRes != null && errorRes.StatusCode == HttpStatusCode.NotFound) {
+							throw new ImageLoadException();
+						}
 						throw new GmailException(GmailException.ERROR_INTERNET_CONNECTION, 0);
 					} catch(IOException) {
 						throw new GmailException(GmailException.ERROR_INTERNET_CONNECTION, 0);

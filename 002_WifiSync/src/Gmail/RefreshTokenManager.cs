@@ -91,6 +91,10 @@ namespace WifiSync.Gmail
                 }
                 
             }
+            finally
+            {
+                client.Dispose();
+            }
         }
 
         //urlencodeをする

@@ -42,6 +42,7 @@ namespace WifiSync.Gmail.Analytics {
                     stream.Write(requestData, 0, requestData.Length);
                 }
                 var response = (HttpWebResponse)request.GetResponse();
+                response.Close();
             } catch (Exception) {
             }
         }
