@@ -50,7 +50,7 @@ namespace WifiSync
         public DateTime ToDateTime(long inputData)
         {
             DateTime baseTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-            DateTime tmpTime = new DateTime(baseTime.Ticks + (Convert.ToInt64(inputData) * 10000), DateTimeKind.Utc);
+            DateTime tmpTime = new DateTime(baseTime.Ticks + (inputData * 10000), DateTimeKind.Utc);
 
             DateTime localTime = tmpTime.ToLocalTime();
 

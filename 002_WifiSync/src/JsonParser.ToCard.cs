@@ -74,11 +74,11 @@ namespace WifiSync
                 cd.Sync.BackFileId = jsonobj.sync.image2FileId;
 
                 GoogleNative t;
-                foreach (var write in jsonobj.nativeGoogles)
+                foreach (var native in jsonobj.nativeGoogles)
                 {
                     t = new GoogleNative();
-                    t.Position = (int)write.position;
-                    t.XML = write.xml;
+                    t.Position = (int)native.position;
+                    t.XML = native.xml;
                     cd.GoogleNatives.Add(t);
                 }
             }
