@@ -220,8 +220,6 @@ namespace WifiSync.Gmail
 			foreach(Sync sync in childSyncs) {
 				if (sync.SyncOperation == SyncOperation.Update || sync.SyncOperation ==  SyncOperation.UpdateTrash) {
 					if (!sync.Finished) {
-						Action action = null;
-						
 						bool imageFailFlag = false;
 						Card parentCard = parentCards[sync.ContactID];
 						
@@ -269,13 +267,10 @@ namespace WifiSync.Gmail
 
 						Card newCard = null;
 						try {
-							if (action == null) {
-								action = delegate() {
-									newCard = ymgc.UpdateContactsWithImages(childCard, frontData, deleteFront, backData, deleteBack);
-								};
-							}
 							GmailUtil.TryTriple(
-								action,
+								delegate() {
+									newCard = ymgc.UpdateContactsWithImages(childCard, frontData, deleteFront, backData, deleteBack);
+								},
 								progress,
 								count,
 								step
@@ -467,12 +462,12 @@ namespace WifiSync.Gmail
 		/// <param name="childPhotoId">子データベースの画像ID</param>
 		/// <param name="childFileId">子データベースのファイルID</param>
 		/// <param name="imageUpdateFlag">子データベースでの画像の更新フラグ</param>
-		/// <param name="Progress">プログレスバー進捗状態</param>
+		/// <param name="progress">プログレスバー進捗状態</param>
 		/// <param name="max">プログレスバー最大値</param>
 		/// <param name="step">プログレスバー現在値</param>
 		/// <param name="data">画像データ</param>
 		/// <param name="deleteFlag">削除フラグ</param>
-		private void GetImageForUpdate(string parentAlbumId, string parentPhotoId, string parentFileId, string childAlbumId, string childPhotoId, string childFileId, bool imageUpdateFlag, Progress Progress, int max, int step, out byte[] data, out bool deleteFlag) {
+		private void GetImageForUpdate(string parentAlbumId, string parentPhotoId, string parentFileId, string childAlbumId, string childPhotoId, string childFileId, bool imageUpdateFlag, Progress progress, int max, int step, out byte[] data, out bool deleteFlag) {
 			if (!imageUpdateFlag && parentAlbumId == childAlbumId && parentPhotoId ==  childPhotoId && parentFileId == childFileId) {
 				data = null;
 				deleteFlag = false;
@@ -491,16 +486,16 @@ namespace WifiSync.Gmail
 						delegate() {
 							downloadURL = ymgc.GetDownloadURL(parentAlbumId, parentPhotoId);
 						},
-						Progress,
+						progress,
 						max,
 						step
 					);
 					byte[] data_ = null;
 					GmailUtil.TryTriple(
 						delegate() {
-							data_ = Download(downloadURL, Progress, max, step);
+							data_ = Download(downloadURL, progress, max, step);
 						},
-						Progress,
+						progress,
 						max,
 						step
 					);
@@ -520,7 +515,7 @@ namespace WifiSync.Gmail
 						delegate() {
 							data_ = ymgc.DownloadFile(parentFileId);
 						},
-						Progress,
+						progress,
 						max,
 						step
 					);
@@ -541,10 +536,10 @@ namespace WifiSync.Gmail
 		/// </summary>
 		/// <returns>取得した画像ファイル</returns>
 		/// <param name="url">URL</param>
-		/// <param name="Progress">プログレスバー進捗状態</param>
+		/// <param name="progress">プログレスバー進捗状態</param>
 		/// <param name="max">プログレスバー最大値</param>
 		/// <param name="step">プログレスバー現在値</param>
-		private byte[] Download(string url, Progress Progress, int max, int step)
+		private byte[] Download(string url, Progress progress, int max, int step)
 		{
 
 			byte[] outData = null;
@@ -583,7 +578,7 @@ namespace WifiSync.Gmail
 						throw new GmailException(GmailException.ERROR_INTERNET_CONNECTION, 0);
 					}
 				},
-				Progress,
+				progress,
 				max,
 				step
 			);
