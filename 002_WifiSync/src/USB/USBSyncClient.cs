@@ -91,7 +91,7 @@ namespace WifiSync.USB
             if (success)
             {
                 MakeImportFile();
-                AddHedaer(); // 最後にHeader
+                AddHeader(); // 最後にHeader
             }
             else
             {
@@ -152,12 +152,12 @@ namespace WifiSync.USB
             }
         }
 
-        private void AddHedaer()
+        private void AddHeader()
         {
             ODS.OutputDebugString("AddHeader");
             dynamic header = DynamicJson.Parse("{}");
             header.type = "YMFM_sync_usb_import";
-            header.version = 1;
+            header.version = VERSION;
             header.syncId = syncId;
             header.dbid = dbid;
             header.count = count;
