@@ -101,7 +101,7 @@ namespace WifiSync
             json.image1Degree   = card.Front.Deg;
             json.image2Degree   = card.Back.Deg;
             json.imageType      = card.ImageType;
-            json.recSide        = (int)card.RecSide;
+            json.recSide        = card.RecSide;
             json.recCompress    = card.ImageCompress;
 
             return json.ToString();

@@ -30,7 +30,7 @@ namespace MelreVia
         public DateTime ConvertMillisecondsToDateTime(long inputData)
         {
             DateTime unixTimeStampEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-            DateTime unixTimeStampStart = new DateTime(unixTimeStampEpoch.Ticks + Convert.ToInt64(inputData) * 10000, DateTimeKind.Utc);
+            DateTime unixTimeStampStart = new DateTime(unixTimeStampEpoch.Ticks + inputData * 10000, DateTimeKind.Utc);
 
             DateTime from_dt = unixTimeStampStart.ToLocalTime();
 
