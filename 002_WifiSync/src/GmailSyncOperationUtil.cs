@@ -174,47 +174,47 @@ namespace WifiSync
 
         public SyncOperationCounts GetOperationCounts(SyncList parents, SyncList children)
         {
-            SyncOperationCounts operation = new SyncOperationCounts();
+            SyncOperationCounts counts = new SyncOperationCounts();
             foreach (Sync parent in parents)
             {
                 if ((parent.SyncOperation == SyncOperation.SKIP) || (parent.SyncOperation == SyncOperation.ADDTODEVICE))
                 {
-                    operation.IncreaseCount(SyncNode.LOCAL, DisplaySyncOperation.Add);
+                    counts.IncreaseCount(SyncNode.LOCAL, DisplaySyncOperation.Add);
                 }
                 else if (parent.SyncOperation == SyncOperation.UPDATE)
                 {
-                    operation.IncreaseCount(SyncNode.LOCAL, DisplaySyncOperation.Update);
+                    counts.IncreaseCount(SyncNode.LOCAL, DisplaySyncOperation.Update);
                 }
                 if (parent.Trash)
                 {
-                    operation.Trash++;
+                    counts.Trash++;
                 }
             }
             foreach (Sync child in children)
             {
                 if (child.SyncOperation == SyncOperation.SKIP)
                 {
-                    operation.IncreaseCount(SyncNode.WEBSYNC, DisplaySyncOperation.Add);
+                    counts.IncreaseCount(SyncNode.WEBSYNC, DisplaySyncOperation.Add);
                 }
                 else if (child.SyncOperation == SyncOperation.UPDATE)
                 {
-                    operation.IncreaseCount(SyncNode.WEBSYNC, DisplaySyncOperation.Update);
+                    counts.IncreaseCount(SyncNode.WEBSYNC, DisplaySyncOperation.Update);
                 }
                 else if (child.SyncOperation == SyncOperation.ADDTODEVICE)
                 {
-                    operation.IncreaseCount(SyncNode.WEBSYNC, DisplaySyncOperation.Add);
-                    operation.UpdateTrash++;
+                    counts.IncreaseCount(SyncNode.WEBSYNC, DisplaySyncOperation.Add);
+                    counts.UpdateTrash++;
                 }
                 else if (child.SyncOperation == SyncOperation.DELELTE)
                 {
-                    operation.IncreaseCount(SyncNode.WEBSYNC, DisplaySyncOperation.Delete);
+                    counts.IncreaseCount(SyncNode.WEBSYNC, DisplaySyncOperation.Delete);
                 }
                 else if (child.SyncOperation == SyncOperation.DELETE)
                 {
-                    operation.IncreaseCount(SyncNode.LOCAL, DisplaySyncOperation.Delete);
+                    counts.IncreaseCount(SyncNode.LOCAL, DisplaySyncOperation.Delete);
                 }
             }
-            return operation;
+            return counts;
         }
 
         public SyncList GetSyncs(SyncList parents, SyncList children, SyncNode node, DisplaySyncOperation operation)

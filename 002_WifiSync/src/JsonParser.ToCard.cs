@@ -73,13 +73,13 @@ namespace WifiSync
                 cd.Sync.FrontFileId = jsonobj.sync.image1FileId;
                 cd.Sync.BackFileId = jsonobj.sync.image2FileId;
 
-                GoogleNative t;
+                GoogleNative googleNative;
                 foreach (var native in jsonobj.nativeGoogles)
                 {
-                    t = new GoogleNative();
-                    t.Position = (int)native.position;
-                    t.XML = native.xml;
-                    cd.GoogleNatives.Add(t);
+                    googleNative = new GoogleNative();
+                    googleNative.Position = (int)native.position;
+                    googleNative.XML = native.xml;
+                    cd.GoogleNatives.Add(googleNative);
                 }
             }
 

@@ -677,9 +677,9 @@ namespace WifiSync
 
 		void ShowDeficitDialog(SyncList syncs, string message)
 		{
-			DeficitDialog msg = new DeficitDialog(syncs, message);
+			DeficitDialog dialog = new DeficitDialog(syncs, message);
 			// Modal, so when two deficit lists exist they appear one after the other.
-			msg.ShowDialog(this);
+			dialog.ShowDialog(this);
 		}
 
 		private void MainWindow_FormClosed(object sender, FormClosedEventArgs e)

@@ -410,8 +410,8 @@ namespace WifiSync
 					Stopwatch phoneStopwatch = new Stopwatch();
 					phoneStopwatch.Start();
 
-					Stopwatch phoneA = new Stopwatch();
-					phoneA.Start();
+					Stopwatch excludingCommunicationStopwatch = new Stopwatch();
+					excludingCommunicationStopwatch.Start();
 
 					Card card = db.GetCard(parent.Id);
 					byte[] outImage = null;
@@ -438,7 +438,7 @@ namespace WifiSync
 						DeficitSyncs2.Add(parent);
 					}
 
-					phoneA.Stop();
+					excludingCommunicationStopwatch.Stop();
 
 					client.PostCard(card, outImage, inImage);
 
@@ -447,7 +447,7 @@ namespace WifiSync
 
 					phoneStopwatch.Stop();
 					Console.WriteLine("モバイルへの追加にかかった時間 = " + phoneStopwatch.ElapsedMilliseconds);
-					Console.WriteLine("内、通信を除く = " + phoneA.ElapsedMilliseconds);
+					Console.WriteLine("内、通信を除く = " + excludingCommunicationStopwatch.ElapsedMilliseconds);
 				}
 			}
 
@@ -584,7 +584,7 @@ namespace WifiSync
 			}
 		}
 
-		private byte[] GetImageForUpdate(Card parent, Sync child, bool side, IImageConverter convereter)
+		private byte[] GetImageForUpdate(Card parent, Sync child, bool side, IImageConverter converter)
 		{
 			byte[] image = null;
 			string childImageId = side ? child.FrontImageId : child.BackImageId;
@@ -621,7 +621,7 @@ namespace WifiSync
 
 				if (image == null)
 				{
-					image = imgdb.GetImage(parent, side, convereter);
+					image = imgdb.GetImage(parent, side, converter);
 					if (side)
 					{
 						Console.WriteLine("表画像 更新");

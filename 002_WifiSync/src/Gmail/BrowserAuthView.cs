@@ -29,7 +29,7 @@ namespace WifiSync.Gmail
         /// stay in step.
         /// </summary>
         private Boolean closeable = true;
-        private GmailErrorHandler error = new GmailErrorHandler();
+        private GmailErrorHandler errorHandler = new GmailErrorHandler();
         /// <summary>
         /// UI scheduler captured in Load; DoAsyncTask needs it set before its first call.
         /// </summary>
@@ -130,7 +130,7 @@ namespace WifiSync.Gmail
                 // An error takes priority, then the online case; not being connected ends with the
                 // connection error message.
                 if (lastError != null) {
-                    error.HandleError(this, lastError);
+                    errorHandler.HandleError(this, lastError);
                     ForceClose();
                 } else if (isConnected) {
                     if (showVersionUpMessage) {
@@ -208,7 +208,7 @@ namespace WifiSync.Gmail
                 
             }, () => {
                 if (lastError != null) {
-                    error.HandleError(this, lastError);
+                    errorHandler.HandleError(this, lastError);
                     ForceClose();
                     return;
                 } else if (code != null) {
@@ -265,7 +265,7 @@ namespace WifiSync.Gmail
                         }
                     }
                     if (!handled) {
-                        error.HandleError(this, lastError);
+                        errorHandler.HandleError(this, lastError);
                         ForceClose();
                     }
                 } else {
